@@ -63,7 +63,7 @@ public class ItemDrawer : MonoBehaviour {
       // The three lists are read by position and must have the same length.
       for (int i = 0; i < state.itemIds.Count; ++i) {
         string id = state.itemIds[i];
-        Item item = idToItem.GetValue(id);
+        Item item = idToItem.GetValue(id, null);
         if (item != null) {
           this.amounts[item.internalId] = state.itemAmounts[i];
           this.amountAbsolutes[item.internalId] = state.itemAbsoluteAmounts[i];

@@ -3,20 +3,13 @@ using UnityEngine;
 /// <summary>
 /// Holds the army gathered outside the next target and the cooldown that follows a failed attack.
 /// </summary>
-public class Siege {
+public partial class Siege {
     public Game Game { get; private set; }
-    public double Military { get; set; }
 
     public event System.EventHandler OnNewWarrior;
 
-    TimeUnlockable cooldownTimer = new TimeUnlockable();
-
     public void Init(Game game) {
         this.Game = game;
-    }
-
-    public void Update() {
-        
     }
 
     /// <summary>
@@ -55,8 +48,6 @@ public class Siege {
         return cooldownTimer.RemainingTime;
     }
 
-    public bool IsCoolingDown { get { return cooldownTimer.IsLocked; } }
-
     public void UnlockNow() {
         cooldownTimer.Unlock();
     }
@@ -70,20 +61,5 @@ public class Siege {
         } else {
             MoveOn();
         }
-    }
-
-    public void ApplyState(GS_Siege state) {
-        Military = state.military;
-        // States saved without a timer leave the current cooldown unchanged.
-        if (state.cooldownTimer != null) {
-            cooldownTimer.ApplyState(state.cooldownTimer);
-        }
-    }
-
-    public GS_Siege GetState() {
-        return new GS_Siege() {
-            military = Military,
-            cooldownTimer = cooldownTimer.GetState()
-        };
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class Siege {
+public partial class Siege {
   public double Military { get; set; }
   public bool IsCoolingDown {
     get { return cooldownTimer.IsLocked; }
@@ -11,10 +11,6 @@ public class Siege {
   }
 
   private TimeUnlockable cooldownTimer = new TimeUnlockable();
-
-  public void Init(Game game) {
-
-  }
 
   public void Update() {
     // Military grows by one for every second of play.
@@ -27,7 +23,10 @@ public class Siege {
       return;
     }
     Military = state.military;
-    cooldownTimer.ApplyState(state.cooldownTimer);
+    // States saved without a timer leave the current cooldown unchanged.
+    if (state.cooldownTimer != null) {
+      cooldownTimer.ApplyState(state.cooldownTimer);
+    }
   }
 
   public GS_Siege GetState() {
