@@ -46,6 +46,18 @@ namespace UnityEngine {
         public static Type ElementType(Type t) => t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
 
         public static object New(Type t) => Activator.CreateInstance(t, true);
+
+        /// <summary>An array or list of the given type holding the items.</summary>
+        public static object Collection(Type type, List<object> items) {
+            if (type.IsArray) {
+                var array = Array.CreateInstance(ElementType(type), items.Count);
+                for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+                return array;
+            }
+            var list = (IList)New(type);
+            foreach (var item in items) list.Add(item);
+            return list;
+        }
     }
 
     /// <summary>
@@ -94,15 +106,7 @@ namespace UnityEngine {
             if (value is Object o) return map.TryGetValue(o, out var clone) ? clone : o;
             if (type.IsArray || Serialization.IsList(type)) {
                 var elementType = Serialization.ElementType(type);
-                var items = ((IEnumerable)value).Cast<object>().Select(v => CopyValue(v, elementType, map)).ToList();
-                if (type.IsArray) {
-                    var array = Array.CreateInstance(elementType, items.Count);
-                    for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
-                    return array;
-                }
-                var list = (IList)Serialization.New(type);
-                foreach (var item in items) list.Add(item);
-                return list;
+                return Serialization.Collection(type, ((IEnumerable)value).Cast<object>().Select(v => CopyValue(v, elementType, map)).ToList());
             }
             if (Serialization.IsClass(value.GetType())) {
                 var copy = Serialization.New(value.GetType());
@@ -163,15 +167,7 @@ namespace UnityEngine {
             if (type.IsArray || Serialization.IsList(type)) {
                 if (e.ValueKind != JsonValueKind.Array) return current;
                 var elementType = Serialization.ElementType(type);
-                var items = e.EnumerateArray().Select(x => ReadValue(x, elementType, Serialization.IsClass(elementType) ? Serialization.New(elementType) : null)).ToList();
-                if (type.IsArray) {
-                    var array = Array.CreateInstance(elementType, items.Count);
-                    for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
-                    return array;
-                }
-                var list = (IList)Serialization.New(type);
-                foreach (var item in items) list.Add(item);
-                return list;
+                return Serialization.Collection(type, e.EnumerateArray().Select(x => ReadValue(x, elementType, Serialization.IsClass(elementType) ? Serialization.New(elementType) : null)).ToList());
             }
             if (e.ValueKind != JsonValueKind.Object || typeof(Object).IsAssignableFrom(type)) return current;
             current ??= Serialization.New(type);
