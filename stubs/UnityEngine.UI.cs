@@ -43,7 +43,7 @@ namespace UnityEngine.Events {
         public void AddListener(UnityAction call) => (listeners ??= new List<UnityAction>()).Add(call);
         public void Invoke() {
             foreach (var call in persistentCalls.ToArray()) call.Invoke(null, false);
-            foreach (var listener in (listeners ?? new List<UnityAction>()).ToArray()) listener();
+            foreach (var listener in (listeners ?? new List<UnityAction>()).ToArray()) Engine.Guard(() => listener());
         }
     }
 
@@ -53,7 +53,7 @@ namespace UnityEngine.Events {
         public void AddListener(UnityAction<T0> call) => (listeners ??= new List<UnityAction<T0>>()).Add(call);
         public void Invoke(T0 arg0) {
             foreach (var call in persistentCalls.ToArray()) call.Invoke(arg0, true);
-            foreach (var listener in (listeners ?? new List<UnityAction<T0>>()).ToArray()) listener(arg0);
+            foreach (var listener in (listeners ?? new List<UnityAction<T0>>()).ToArray()) Engine.Guard(() => listener(arg0));
         }
     }
 }

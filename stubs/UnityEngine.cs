@@ -386,6 +386,15 @@ namespace UnityEngine {
         private static IEnumerable<GameObject> Descendants(GameObject go) =>
             new[] { go }.Concat(go.transform.children.ToArray().SelectMany(c => Descendants(c.gameObject)));
 
+        /// <summary>Runs a listener; an exception is logged and the caller goes on, as in Unity.</summary>
+        internal static void Guard(Action action) {
+            try {
+                action();
+            } catch (Exception e) {
+                Debug.LogException(e);
+            }
+        }
+
         private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         /// <summary>Calls a method by name on any access level; an exception is logged and the frame goes on.</summary>

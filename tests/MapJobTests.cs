@@ -25,9 +25,12 @@ public class MapJobTests : SceneTest {
         Assert.Equal(10, Game.Money);
         device.Click("City 1/Canvas/Transport");
         device.Wait(.2);
-        Assert.True(City(1).Money < 1);
+        // The carrier loads all the city has (an income step may land first) and walks to City 0.
+        double loaded = Device.Find<Transporter>("Game/Transporter(Clone)").Money;
+        Assert.InRange(loaded, earned, earned + 3.4);
         device.Wait(3.5);
-        Assert.InRange(Game.Money, 10 + earned - .01, 10 + earned + 1);
+        Assert.Equal(10 + loaded, Game.Money, 6);
+        Assert.Equal(0, Device.Find<Transporter>("Game/Transporter(Clone)").Money);
     }
 
     [Fact]

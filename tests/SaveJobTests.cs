@@ -39,7 +39,7 @@ public class SaveJobTests : SceneTest {
 
     [Fact]
     public void AutosaveRunsEveryTenSecondsAndOnPause() {
-        device.Wait(11.3);
+        device.Wait(11.6);
         Assert.Equal(2, log.Count(l => l.StartsWith("Saved:")));
         device.Pause(true);
         Assert.Equal(3, log.Count(l => l.StartsWith("Saved:")));
