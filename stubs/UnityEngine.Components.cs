@@ -15,15 +15,13 @@ namespace UnityEngine {
 
     public class BoxCollider2D : Behaviour {
         public Vector2 size = new Vector2(1, 1);
-        public Vector2 offset;
-        public Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.Scale(transform.localScale, size));
+        public Bounds bounds => new Bounds(transform.position, Vector3.Scale(transform.localScale, size));
     }
 
     public class Sprite : Object { }
 
     public class SpriteRenderer : Behaviour {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class AudioClip : Object { }

@@ -99,8 +99,7 @@ namespace UnityEngine.UI {
 }
 
 namespace UnityEngine.EventSystems {
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData { }
+    public class PointerEventData { }
 
     public interface IPointerDownHandler {
         void OnPointerDown(PointerEventData eventData);

@@ -103,12 +103,9 @@ namespace UnityEngine {
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
     }
 
-    public class Behaviour : Component {
-        public bool enabled = true;
-    }
+    public class Behaviour : Component { }
 
     public class MonoBehaviour : Behaviour {
         internal bool awoken, started;
@@ -207,7 +204,6 @@ namespace UnityEngine {
     public static class Debug {
         public static bool isDebugBuild => true;
         public static void Log(object message) => Write(message?.ToString(), LogType.Log);
-        public static void LogError(object message) => Write(message?.ToString(), LogType.Error);
         public static void LogException(Exception exception) => Write(exception.ToString(), LogType.Exception);
         private static void Write(string message, LogType type) {
             Console.Error.WriteLine(type == LogType.Log ? message : type + ": " + message);

@@ -64,6 +64,16 @@ public class GovernorJobTests : SceneTest {
     }
 
     [Fact]
+    public void GovernorButtonTurnsGrayWhileCoolingDown() {
+        Game.MaxOwnedPOIIndex = 2;
+        City(2).Governor = new Governor(0, 0, .3, 60, GovernorEffect.MoreIncome, 2);
+        City(2).Governor.Activate();
+        device.Wait(.5);
+        Assert.Equal(Color.gray, Device.Find<Image>("City 2/Canvas/Governor/Assigned").color);
+        Assert.Equal("59s", Text("City 2/Canvas/Governor/Time"));
+    }
+
+    [Fact]
     public void WithAGovernorTheCarriersGoByThemselves() {
         Game.MaxOwnedPOIIndex = 1;
         Game.AssignGovernor(Game.HireGovernor(), City(1));

@@ -18,7 +18,12 @@ public class MapJobTests : SceneTest {
     [Fact]
     public void OwnedCityEarnsAndItsCarrierTakesTheMoneyToThePreviousCity() {
         Game.MaxOwnedPOIIndex = 1;
-        device.Wait(2.5);
+        device.Wait(.2);
+        // Income comes a second after owning: with nothing to carry the triggered carrier waits.
+        device.Click("City 1/Canvas/Transport");
+        device.Wait(.3);
+        Assert.Equal(0, Device.Find<Transporter>("Game/Transporter(Clone)").Progress);
+        device.Wait(2);
         double earned = City(1).Money;
         Assert.InRange(earned, 3.3, 3 * 3.3 + .1);
         // With nothing triggered and no governor the carrier waits.
