@@ -106,7 +106,7 @@ public static partial class Scene {
         return content;
     }
 
-    private static UpgradeContent BuildUpgradeContent(Transform prefabs, Window window) {
+    private static UpgradeContent BuildUpgradeContent(Transform prefabs) {
         var content = Ui<UpgradeContent>("UpgradeContent", prefabs);
         content.homePanel = Ui<RectTransform>("Home", content.transform);
         Label(content.homePanel, "Text").text = "Your home city";

@@ -1,4 +1,3 @@
-using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -22,13 +21,13 @@ public static partial class Scene {
         return go;
     }
 
-    private static GameObject Ui(string name, Transform parent, bool active = true) {
-        var go = Go(name, parent, active);
+    private static GameObject Ui(string name, Transform parent) {
+        var go = Go(name, parent);
         go.AddComponent<RectTransform>();
         return go;
     }
 
-    private static T Ui<T>(string name, Transform parent, bool active = true) where T : Component => Ui(name, parent, active).AddComponent<T>();
+    private static T Ui<T>(string name, Transform parent) where T : Component => Ui(name, parent).AddComponent<T>();
     private static T Go<T>(string name, Transform parent, Vector3 position = default) where T : Component {
         var go = Go(name, parent);
         go.transform.localPosition = position;
@@ -130,7 +129,7 @@ public static partial class Scene {
         mapBounds.size = new Vector2(6, 26);
         mapView.storyLine = Go("StoryLine", mapView.transform).transform;
         var attackContent = BuildAttackContent(prefabs);
-        var upgradeContent = BuildUpgradeContent(prefabs, window);
+        var upgradeContent = BuildUpgradeContent(prefabs);
         var governorContent = BuildGovernorContent(prefabs, window);
         int poi = 0;
         foreach (var name in new[] { "City 0", "Way", "City 1", "Way", "City 2", "Way", "Obstacle 0", "Way", "City 3", "Way", "City 4", "Way", "City 5" }) {

@@ -121,7 +121,7 @@ namespace UnityEngine {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
         public Transform root => parentTransform is null ? this : parentTransform.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
@@ -283,14 +283,15 @@ namespace UnityEngine {
 
         private static List<GameObject> Roots() => objects.Where(o => o.transform.parent is null).ToList();
 
-        private static IEnumerable<MonoBehaviour> ActiveScripts(GameObject go) {
-            if (!go.activeInHierarchy) yield break;
-            foreach (var script in go.components.OfType<MonoBehaviour>().ToArray()) yield return script;
-            foreach (var child in go.transform.children.ToArray())
-                foreach (var script in ActiveScripts(child.gameObject)) yield return script;
-        }
+        /// <summary>The components of type T on active objects, in hierarchy order.</summary>
+        private static List<T> Active<T>() => Roots().SelectMany(Active<T>).ToList();
 
-        private static List<MonoBehaviour> AllActiveScripts() => Roots().SelectMany(ActiveScripts).ToList();
+        private static IEnumerable<T> Active<T>(GameObject go) {
+            if (!go.activeInHierarchy) yield break;
+            foreach (var component in go.components.OfType<T>().ToArray()) yield return component;
+            foreach (var child in go.transform.children.ToArray())
+                foreach (var component in Active<T>(child.gameObject)) yield return component;
+        }
 
         internal static void AwakeTree(GameObject go) {
             if (building || go.destroyed || !go.activeInHierarchy) return;
@@ -307,7 +308,7 @@ namespace UnityEngine {
         public static void Frame(float deltaTime) {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            var scripts = AllActiveScripts();
+            var scripts = Active<MonoBehaviour>();
             foreach (var script in scripts) {
                 if (!script.started && !script.destroyed && script.gameObject.activeInHierarchy) {
                     script.started = true;
@@ -322,7 +323,7 @@ namespace UnityEngine {
                 else invokes.Remove(invocation);
                 if (!invocation.target.destroyed) Call(invocation.target, invocation.method);
             }
-            foreach (var animator in Roots().SelectMany(r => Animators(r)).ToList()) animator.Tick(deltaTime);
+            foreach (var animator in Active<Animator>()) animator.Tick(deltaTime);
             foreach (var entry in destroyQueue.Where(e => e.time <= Time.time).ToList()) {
                 destroyQueue.Remove(entry);
                 Remove(entry.target);
@@ -335,16 +336,9 @@ namespace UnityEngine {
             }
         }
 
-        private static IEnumerable<Animator> Animators(GameObject go) {
-            if (!go.activeInHierarchy) yield break;
-            foreach (var animator in go.components.OfType<Animator>()) yield return animator;
-            foreach (var child in go.transform.children.ToArray())
-                foreach (var animator in Animators(child.gameObject)) yield return animator;
-        }
-
         /// <summary>Sends an application message (OnApplicationPause, OnApplicationFocus, OnApplicationQuit) to every active script.</summary>
         public static void Broadcast(string message, params object[] args) {
-            foreach (var script in AllActiveScripts()) Call(script, message, args);
+            foreach (var script in Active<MonoBehaviour>()) Call(script, message, args);
         }
 
         internal static void Destroy(Object obj, float delay) {
@@ -370,7 +364,6 @@ namespace UnityEngine {
             objects.Remove(go);
             foreach (var component in go.components) component.destroyed = true;
             foreach (var child in go.transform.children) MarkDestroyed(child.gameObject);
-            invokes.RemoveAll(i => i.target.destroyed);
         }
 
         /// <summary>Every live object whose transform path ends with the given path.</summary>

@@ -6,6 +6,14 @@ using Xunit;
 public class BattleJobTests : SceneTest {
     private Battlefield Battlefield => Game.battlefield;
 
+    /// <summary>Taps the city's attack button, then attack in its window.</summary>
+    private void Attack(int city) {
+        device.Wait(.2);
+        device.Click($"City {city}/Canvas/Attack");
+        device.Wait(.1);
+        device.Click("AttackContent(Clone)/Attack");
+    }
+
     [Fact]
     public void SiegeGrowsOneASecondAndShowsOnItsLabelAndTheTopBar() {
         device.Wait(2);
@@ -48,10 +56,7 @@ public class BattleJobTests : SceneTest {
     [Fact]
     public void WonBattleConquersTheCityAndMovesTheArmyOn() {
         Game.Siege.Military = 100;
-        device.Wait(.2);
-        device.Click("City 1/Canvas/Attack");
-        device.Wait(.1);
-        device.Click("AttackContent(Clone)/Attack");
+        Attack(1);
         device.Wait(.1);
         Assert.Null(Device.Find("Window(Clone)"));
         Assert.Equal("3", Text("UI/BattleCanvas/Banner/Count"));
@@ -77,10 +82,7 @@ public class BattleJobTests : SceneTest {
     public void LostBattleStartsTheCooldownShownOnTheSiege() {
         Game.MaxOwnedPOIIndex = 1;
         Game.Siege.Military = City(2).MinMilitaryToCapture;
-        device.Wait(.2);
-        device.Click("City 2/Canvas/Attack");
-        device.Wait(.1);
-        device.Click("AttackContent(Clone)/Attack");
+        Attack(2);
         for (int i = 0; i < 80 && !Game.Siege.IsCoolingDown; i++) device.Wait(.5);
         Assert.True(Game.Siege.IsCoolingDown);
         Assert.False(City(2).IsOwned);
@@ -92,10 +94,7 @@ public class BattleJobTests : SceneTest {
     [Fact]
     public void HealSpendsAPotionAndFleeingEndsTheBattle() {
         Game.Siege.Military = 40;
-        device.Wait(.2);
-        device.Click("City 1/Canvas/Attack");
-        device.Wait(.1);
-        device.Click("AttackContent(Clone)/Attack");
+        Attack(1);
         device.Wait(.2);
         Assert.False(Device.Find<Button>("BattleBar/Heal").interactable);
         App.current.itemDrawer.healPotion.Amount = 1;
