@@ -91,7 +91,11 @@ public class Device {
         Frame();
     }
 
-    public void Pause(bool pause) => Engine.Broadcast("OnApplicationPause", pause);
+    public void Pause(bool pause) {
+        // An app that goes to the background also loses focus.
+        Engine.Broadcast("OnApplicationFocus", !pause);
+        Engine.Broadcast("OnApplicationPause", pause);
+    }
 
     public void Quit() => Engine.Broadcast("OnApplicationQuit");
 

@@ -61,7 +61,7 @@ public class CameraController : MonoBehaviour, IPointerDownHandler  {
 
     public bool CanSwitchBack {
         get {
-            return lastBounds != null;
+            return viewController.Current != game.view;
         }
     }
 

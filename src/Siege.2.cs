@@ -27,7 +27,7 @@ public partial class Siege {
     }
 
     public float GetPositionOnPath() {
-        int pois = Game.MaxOwnedPOIIndex + 1;
+        int pois = Mathf.Min(Game.MaxOwnedPOIIndex + 1, Game.Map.Ways.Length);
         // Places the siege half a unit before the end of the path that leads through every owned
         // point of interest.
         return Game.Map.GetPathLength(pois) - .5f;

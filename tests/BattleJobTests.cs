@@ -25,6 +25,9 @@ public class BattleJobTests : SceneTest {
         Game.MaxOwnedPOIIndex = 1;
         device.Wait(.1);
         Assert.True(Device.Find("Siege").transform.position.y > siegeY + 2);
+        // With the last point owned, the siege stays before the end of the path (no exception).
+        Game.MaxOwnedPOIIndex = Game.Map.Ways.Length;
+        device.Wait(.1);
     }
 
     [Fact]

@@ -41,8 +41,9 @@ public class SaveJobTests : SceneTest {
     public void AutosaveRunsEveryTenSecondsAndOnPause() {
         device.Wait(11.6);
         Assert.Equal(2, log.Count(l => l.StartsWith("Saved:")));
+        // Going to the background saves twice: on focus loss and on pause.
         device.Pause(true);
-        Assert.Equal(3, log.Count(l => l.StartsWith("Saved:")));
+        Assert.Equal(4, log.Count(l => l.StartsWith("Saved:")));
     }
 
     [Fact]

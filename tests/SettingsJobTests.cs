@@ -104,6 +104,11 @@ public class SettingsJobTests : SceneTest {
         device.Click("UI/DebugBar/Content/Battle");
         device.Wait(.1);
         Assert.Same(City(5), Game.battlefield.City);
+        // A second tap during the battle starts no second one.
+        device.Click("UI/DebugBar/Content/Battle");
+        device.Wait(.1);
+        Assert.Equal(1, Game.battlefield.spawnPoint.childCount);
+        Assert.Equal(1, Game.battlefield.enemySpawnPoint.childCount);
         device.Click("UI/DebugBar/Content/SwitchBack");
         device.Wait(.1);
         Assert.Null(Game.battlefield.City);
