@@ -97,7 +97,11 @@ public class Device {
         Engine.Broadcast("OnApplicationPause", pause);
     }
 
-    public void Quit() => Engine.Broadcast("OnApplicationQuit");
+    public void Quit() {
+        Engine.Broadcast("OnApplicationQuit");
+        // Unity writes PlayerPrefs to disk when the app quits.
+        PlayerPrefs.Save();
+    }
 
     /// <summary>The screen as text: every active label with its text, every active button and toggle.</summary>
     public string Show() {

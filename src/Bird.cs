@@ -29,10 +29,11 @@ public class Bird : MonoBehaviour {
     }
 
     public void OnTap() {
-        // Listeners are told before the click animation starts. The object is destroyed two
+        // Listeners are told once, before the click animation starts. The object is destroyed two
         // seconds later so the animation can finish.
         if(onTap != null) {
             onTap(this, this);
+            onTap = null;
         }
         animator.SetTrigger("Click");
         Destroy(gameObject, 2);

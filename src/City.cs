@@ -107,8 +107,7 @@ public class City : PointOfInterest {
 
     public void IncrementMoneyLevel(int amount) {
         Game.SpendMoney(GetMoneyUpgradePrice(amount));
-        // Whatever amount is passed, the level only goes up by one.
-        MoneyLevel++;
+        MoneyLevel += amount;
     }
 
     public float ProductionTime {
@@ -131,7 +130,7 @@ public class City : PointOfInterest {
 
     private void IncrementMilitaryLevel(int amount) {
         Game.SpendMoney(GetMilitaryUpgradePrice(amount));
-        MilitaryLevel++;
+        MilitaryLevel += amount;
     }
 
     public double GetMoneyUpgradePrice(int amount) {

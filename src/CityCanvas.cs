@@ -64,10 +64,7 @@ public class CityCanvas : MonoBehaviour {
 
         if (isTarget) {
             cmdAttackAnimator.SetBool("attackable", game.CanAttackCity(City));
-            // Only ever sets the recommendation on; it is never turned off here.
-            if (City.GetVictoryProbability(game.Military) >= .5) {
-                cmdAttackAnimator.SetBool("attackRecommended", true);
-            }
+            cmdAttackAnimator.SetBool("attackRecommended", City.GetVictoryProbability(game.Military) >= .5);
         }
 
         int count = City.RecruitingCount;

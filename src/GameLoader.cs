@@ -52,6 +52,7 @@ public class GameLoader : MonoBehaviour {
     GameState gs = GetState();
     string data = JsonUtility.ToJson(gs);
     PlayerPrefs.SetString(GS_NAME, data);
+    PlayerPrefs.Save();
     Debug.Log("Saved:\n" + JsonUtility.ToJson(gs, true));
   }
 

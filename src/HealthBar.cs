@@ -34,8 +34,10 @@ public class HealthBar : MonoBehaviour {
         if (Application.isPlaying)
             return;
 
-        progressBar.Value = value;
-        progressBar.SecondaryValue = 0;
+        if (progressBar != null) {
+            progressBar.Value = value;
+            progressBar.SecondaryValue = 0;
+        }
         UpdateBar();
     }
 

@@ -79,7 +79,7 @@ public class ProgressBar : MonoBehaviour
 			RectTransform primaryBarrt = primaryBar.GetComponent<RectTransform>();
 			// Left edge of the primary fill; with alignment 0 and secondaryValue 0.2 on width 100,
 			// it starts at x=20.
-			primaryBarrt.offsetMin = new Vector2(secondaryValue * width * (1 + alignment) + alignment * width * (1 - value), primaryBarrt.offsetMin.y);
+			primaryBarrt.offsetMin = new Vector2(secondaryValue * width * (1 - alignment) + alignment * width * (1 - value), primaryBarrt.offsetMin.y);
 			// Width comes out as (value - secondaryValue) of the frame, since stretched anchors
 			// make sizeDelta width minus frame width.
 			primaryBarrt.sizeDelta = new Vector2((value - secondaryValue - 1) * width, primaryBarrt.sizeDelta.y);
@@ -87,8 +87,8 @@ public class ProgressBar : MonoBehaviour
 			if (secondaryBar != null)
 			{
 				RectTransform secondaryBarrt = secondaryBar.GetComponent<RectTransform>();
-				// Secondary fill starts at the left, shifting right with alignment.
-				secondaryBarrt.offsetMin = new Vector2(alignment * width * secondaryValue, secondaryBarrt.offsetMin.y);
+				// Secondary fill starts at the left, or ends at the right edge with alignment 1.
+				secondaryBarrt.offsetMin = new Vector2(alignment * width * (1 - secondaryValue), secondaryBarrt.offsetMin.y);
 				secondaryBarrt.sizeDelta = new Vector2((secondaryValue - 1) * width, secondaryBarrt.sizeDelta.y);
 			}
 		}

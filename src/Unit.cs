@@ -25,8 +25,8 @@ public static class Unit {
 		units = list.ToArray();
 	}
 
-	private static readonly string[] romanChars = new string[] { "I", "IV", "V", "X", "XL", "L", "C", "CD", "D", "M" };
-	private static readonly int[] romanValues = new int[] { 1, 4, 5, 10, 40, 50, 100, 400, 500, 1000 };
+	private static readonly string[] romanChars = new string[] { "I", "IV", "V", "IX", "X", "XL", "L", "XC", "C", "CD", "D", "CM", "M" };
+	private static readonly int[] romanValues = new int[] { 1, 4, 5, 9, 10, 40, 50, 90, 100, 400, 500, 900, 1000 };
 
 	public static string Roman(int n) {
 		// Zero and negative numbers give ".".

@@ -61,6 +61,7 @@ public class WarriorDamageText : MonoBehaviour {
                 GameObject.Destroy(text.gameObject);
                 texts.RemoveAt(i);
                 remainingTimes.RemoveAt(i);
+                i--;
             }
         }
     }

@@ -191,10 +191,10 @@ namespace UnityEngine {
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var value) ? value : defaultValue;
 
-        public static void SetString(string key, string value) {
-            Values[key] = value;
-            File.WriteAllText(path, JsonSerializer.Serialize(Values));
-        }
+        /// <summary>As in Unity, kept in memory until Save or the app's quit writes the file.</summary>
+        public static void SetString(string key, string value) => Values[key] = value;
+
+        public static void Save() => File.WriteAllText(path, JsonSerializer.Serialize(Values));
 
         public static void DeleteAll() {
             Values.Clear();

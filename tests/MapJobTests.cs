@@ -64,6 +64,8 @@ public class MapJobTests : SceneTest {
         device.Wait(.1);
         Assert.True(Shown("UpgradeContent(Clone)/Home"));
         Assert.False(Shown("UpgradeContent(Clone)/Income"));
+        City(1).IncrementMoneyLevel(2);
+        Assert.Equal(4, City(1).MoneyLevel);
     }
 
     [Fact]

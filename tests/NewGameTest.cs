@@ -13,7 +13,14 @@ public class NewGameTest : SceneTest {
         Assert.Equal("0", Text("UI/TopBar/Diamonds"));
         Assert.StartsWith("1.", Text("UI/TopBar/Military/Text"));
         // Military 1.2 of city 1's minimum 30.
-        Assert.InRange(Device.Find<ProgressBar>("UI/TopBar/MilitaryProgress").Value, .03f, .05f);
+        var bar = Device.Find<ProgressBar>("UI/TopBar/MilitaryProgress");
+        Assert.InRange(bar.Value, .03f, .05f);
+        // Aligned right on width 100: the secondary part fills 80..100 and the primary part 50..80.
+        bar.Value = .5f;
+        bar.SecondaryValue = .2f;
+        bar.Aligmnet = 1;
+        Assert.Equal(50, bar.primaryBar.GetComponent<UnityEngine.RectTransform>().offsetMin.x, 3);
+        Assert.Equal(80, bar.secondaryBar.GetComponent<UnityEngine.RectTransform>().offsetMin.x, 3);
         Assert.Equal("1", Text("City 0/Index"));
     }
 }

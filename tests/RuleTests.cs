@@ -20,6 +20,7 @@ public class RuleTests {
         Assert.Equal("1m 30s", Unit.TimeSpan(90));
         Assert.Equal("59s", Unit.TimeSpan(59.9));
         Assert.Equal("XIV", Unit.Roman(14));
+        Assert.Equal("CMXCIX", Unit.Roman(999));
         Assert.Equal(".", Unit.Roman(0));
         Assert.Equal("46%", Unit.Percentage(.456));
     }

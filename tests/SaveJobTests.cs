@@ -44,6 +44,8 @@ public class SaveJobTests : SceneTest {
         // Going to the background saves twice: on focus loss and on pause.
         device.Pause(true);
         Assert.Equal(4, log.Count(l => l.StartsWith("Saved:")));
+        // The save is on disk, so it outlives a process killed in the background.
+        Assert.Contains(Key, System.IO.File.ReadAllText("PlayerPrefs.json"));
     }
 
     [Fact]
